@@ -1,0 +1,32 @@
+using Microsoft.Win32;
+using System.Collections.Generic;
+
+namespace Intel.IntelConnect.Utils;
+
+
+public class RegistryUtils
+{
+    /// <summary>
+    /// Reads from HKEY_LOCAL_MACHINE; a missing key gives an empty list, not an error.
+    /// </summary>
+    public static List<string> GetKeySubStringValues(string Key)
+    {
+        var list =  new List<string>();
+        using (RegistryKey? localKey = Registry.LocalMachine.OpenSubKey(Key))
+        {
+            if (localKey != null)
+            {
+                foreach (var valueName in localKey.GetValueNames())
+                {
+                    var value = localKey.GetValue(valueName);
+                    // The cast throws for values that are not strings, such as DWORD or binary
+                    // values.
+                    if (value != null) 
+                        list.Add((string) value);
+                }
+            }
+        }
+
+        return list;
+    }
+}
