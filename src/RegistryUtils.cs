@@ -19,10 +19,8 @@ public class RegistryUtils
                 foreach (var valueName in localKey.GetValueNames())
                 {
                     var value = localKey.GetValue(valueName);
-                    // The cast throws for values that are not strings, such as DWORD or binary
-                    // values.
-                    if (value != null) 
-                        list.Add((string) value);
+                    if (value is string text)
+                        list.Add(text);
                 }
             }
         }

@@ -75,6 +75,7 @@ public class UtilsTests
         using (var written = Registry.LocalMachine.CreateSubKey(key))
         {
             written.SetValue("First", "one");
+            written.SetValue("Count", 3);
             written.SetValue("Second", "two");
         }
 
