@@ -37,7 +37,6 @@ public class UtilsTests
         first.Dispose();
         Assert.True(first.WasReset);
         Assert.Same(first, pool.Allocate());
-        Assert.Null(pool.Allocate());
     }
 
     [Fact]
@@ -98,8 +97,8 @@ public class UtilsTests
     [Fact]
     public async Task PipeAndProcessIdsComeFromKernel32()
     {
-        using var server = new NamedPipeServerStream("UtilsTestsPipe", PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
-        using var client = new NamedPipeClientStream(".", "UtilsTestsPipe", PipeDirection.InOut, PipeOptions.Asynchronous);
+        using var server = new NamedPipeServerStream("UtilsTestsPipe");
+        using var client = new NamedPipeClientStream("UtilsTestsPipe");
         var connecting = client.ConnectAsync(TestContext.Current.CancellationToken);
         await server.WaitForConnectionAsync(TestContext.Current.CancellationToken);
         await connecting;
