@@ -11,7 +11,8 @@ public static class ProcessUtils
     /// </summary>
     public static FileInfo? GetProcessFile(int processId)
     {
-        return GetProcessFilePath(Process.GetProcessById(processId));
+        using Process process = Process.GetProcessById(processId);
+        return GetProcessFilePath(process);
     }
 
     private static FileInfo? GetProcessFilePath(Process process)
@@ -29,6 +30,7 @@ public static class ProcessUtils
     public static string CurrentExePath()
     {
         // Falls back to a fixed text instead of null when no main module is available.
-        return Process.GetCurrentProcess()?.MainModule?.FileName ?? "File not found";
+        using Process process = Process.GetCurrentProcess();
+        return process.MainModule?.FileName ?? "File not found";
     }
 }
