@@ -33,8 +33,7 @@ public class BufferPool<T> where T : BaseBufferItem
         // The counter keeps dropping past zero, so null is returned once the cap is spent.
         if (Interlocked.Decrement(ref _sizeToAllocate) >= 0)
         {
-            var bufferItem = _factory(ReturnItem);
-            return bufferItem;
+            return _factory(ReturnItem);
         }
 
         return null;
