@@ -26,10 +26,7 @@ public static class Win32Api
     [DllImport("kernel32.dll", SetLastError = true)] 
     public static extern bool GetNamedPipeClientProcessId( 
         IntPtr pipe, out int clientProcessId); 
-    /// <summary>
-    /// Despite the parameter name, this yields the server's process id.
-    /// </summary>
     [DllImport("kernel32.dll", SetLastError = true)] 
     public static extern bool GetNamedPipeServerProcessId( 
-        IntPtr pipe, out int clientProcessId); 
+        IntPtr pipe, out int serverProcessId); 
 }
