@@ -9,10 +9,10 @@ public class RegistryUtils
     /// <summary>
     /// Reads from HKEY_LOCAL_MACHINE; a missing key gives an empty list, not an error.
     /// </summary>
-    public static List<string> GetKeySubStringValues(string Key)
+    public static List<string> GetKeySubStringValues(string key)
     {
         var list =  new List<string>();
-        using (RegistryKey? localKey = Registry.LocalMachine.OpenSubKey(Key))
+        using (RegistryKey? localKey = Registry.LocalMachine.OpenSubKey(key))
         {
             if (localKey != null)
             {
